@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using Agilent.B1500.Archive.Tar;
 
 namespace Agilent.B1500.StaDaemon {
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Agilent.B1500.Frame;
 using Agilent.B1500.Nls;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Resources;
-using Agilent.B1500.Archive.Tar;
 using Microsoft.Win32;
 using Agilent.B1500.Nls;
 using Agilent.B1500.Renovation;
