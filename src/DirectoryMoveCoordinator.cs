@@ -45,10 +45,17 @@ namespace Agilent.B1500.StaDaemon
             gui = new PrimitiveOperationUI(UITitle);
             countCoord = new PrimitiveOperationCoordinator(new DirectoryCount(sourcePaths), gui);
             countCoord.Completed += countCoord_Completed;
-            countCoord.Start();
+            // The count starts once the dialog is up: a step that fails at once would otherwise
+            // hide the dialog before ShowDialog shows it, and it would stay open.
+            gui.Shown += gui_Shown;
             // ShowDialog blocks here until one of the handlers calls HideDialog. Every path
             // through the handlers must reach HideDialog, or the dialog stays open.
             gui.ShowDialog();
+        }
+
+        private void gui_Shown(object sender, EventArgs e)
+        {
+            countCoord.Start();
         }
 
         private string[] GetDeletePaths()

@@ -106,16 +106,17 @@ namespace Agilent.B1500.StaDaemon
 		
 		/// <summary>
 		/// Each public method marshals onto the form's UI thread with Invoke when called from
-		/// another thread, so worker threads may call them directly.
+		/// another thread, so worker threads may call them directly. The dialog is closed, not
+		/// hidden: a hidden modal dialog leaves the forms it disabled disabled under Mono.
 		/// </summary>
 		public void HideDialog()
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke(new MethodInvoker(this.Hide));
+				this.Invoke(new MethodInvoker(this.Close));
 				return;
 			}
-			this.Hide();
+			this.Close();
 		}
 
 		public void Initialize()
