@@ -245,7 +245,7 @@ namespace Agilent.B1500.StaDaemon
         /// <summary>
         /// Borrows the random name of a temp file, e.g. "...\tmp3A2F.tmp" gives "tmp3A2F".
         /// </summary>
-        private static string GetTempName()
+        internal static string GetTempName()
         {
             string name = Path.GetTempFileName();
             File.Delete(name);

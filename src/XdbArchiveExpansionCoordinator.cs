@@ -173,7 +173,7 @@ namespace Agilent.B1500.StaDaemon
             listener.EnableProgress(true);
             listener.EnableAbortRetry(true);
 
-            string tempPath = Path.Combine(currentDatabaseDrive, GetTempName());
+            string tempPath = Path.Combine(currentDatabaseDrive, BackupDirectoryDiscoveryCoordinator.GetTempName());
             try
             {
                 Directory.CreateDirectory(tempPath);
@@ -225,16 +225,6 @@ namespace Agilent.B1500.StaDaemon
             listener.SetTitle("Expansion completed.");
             listener.EnableAbortRetry(false);
             Discovered(this, new PathEventArgs(Path.Combine(tempPath, rootDirectory)));
-        }
-
-        /// <summary>
-        /// Borrows the random name of a temp file, e.g. "...\tmp3A2F.tmp" gives "tmp3A2F".
-        /// </summary>
-        private static string GetTempName()
-        {
-            string name = Path.GetTempFileName();
-            File.Delete(name);
-            return Path.GetFileNameWithoutExtension(name);
         }
 
         /// <summary>
