@@ -415,6 +415,9 @@ namespace Agilent.B1500.StaDaemon
 			// The wait cursor covers only the Committed handlers; the config event fires after the
 			// dialog is hidden.
 			this.committed(this, EventArgs.Empty);
+			// A dialog result lets Mono re-enable the windows that ShowDialog disabled; hiding
+			// alone leaves them disabled there.
+			this.DialogResult = DialogResult.OK;
 			this.Hide();
 			Cursor.Current = current;
 			this.configCommitted(this, EventArgs.Empty);
@@ -422,6 +425,7 @@ namespace Agilent.B1500.StaDaemon
 
 		private void ButtonCancel_Click(object sender, EventArgs args)
 		{
+			this.DialogResult = DialogResult.Cancel;
 			this.Hide();
 		}
 

@@ -120,8 +120,9 @@ namespace Agilent.B1500.StaDaemon
 			try
 			{
 				// This restarts the current executable with the mnemonic as its only argument,
-				// which makes Evade return true in the child.
-				ProcessStartInfo psi = new ProcessStartInfo(current.MainModule.FileName, Mnemonic);
+				// which makes Evade return true in the child. The entry assembly names it on any
+				// runtime; under Mono the main module is the runtime itself.
+				ProcessStartInfo psi = new ProcessStartInfo(System.Reflection.Assembly.GetEntryAssembly().Location, Mnemonic);
 				psi.CreateNoWindow = true;
 				psi.UseShellExecute = false;
 

@@ -246,6 +246,9 @@ namespace Agilent.B1500.StaDaemon
 
 		void SwitchToSta (object sender, EventArgs args)
 		{
+			// Mono raises Load again when ShowForm re-creates the window handle (ShowInTaskbar);
+			// auto start must run once.
+			form.Load -= new EventHandler (SwitchToSta);
 			try
 			{
 				SwitchToSta ();

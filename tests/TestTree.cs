@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using Xunit;
+
+// The tests change the process's current folder (the programs resolve ../Service against it), so
+// they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Agilent.B1500.StaDaemon.Tests
 {
