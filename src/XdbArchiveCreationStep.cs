@@ -1,153 +1,30 @@
+using System;
+
 namespace Agilent.B1500.StaDaemon
 {
-    using System;
-    using System.Drawing;
-    using System.ComponentModel;
-    using System.Windows.Forms;
-
     /// <summary>
-    /// Wizard step that requests the creation of the backup file when shown. It reports progress
-    /// through an embedded ProgressReportControl, which is also its IProgressListener.
+    /// Wizard step that requests the creation of the backup file when shown. It works as the step
+    /// that inspects a backup file: its requests are that step's, under the names of a creation.
     /// </summary>
-    public class XdbArchiveCreationStep : InteriorStepBase
+    public class XdbArchiveCreationStep : XdbArchiveInspectionStep
     {
-        private EventHandler needBeginCreation;
-
-        private EventHandler creationAborted;
-
-        private ProgressReportControl progressReportControl;
-        private System.ComponentModel.IContainer components;
-
         public event EventHandler NeedBeginCreation
         {
-            add
-            {
-                System.Threading.Monitor.Enter(this);
-                this.needBeginCreation += value;
-                System.Threading.Monitor.Exit(this);
-            }
-            remove
-            {
-                System.Threading.Monitor.Enter(this);
-                this.needBeginCreation -= value;
-                System.Threading.Monitor.Exit(this);
-            }
+            add { this.NeedPerformInspection += value; }
+            remove { this.NeedPerformInspection -= value; }
         }
 
         public event EventHandler CreationAborted
         {
-            add
-            {
-                System.Threading.Monitor.Enter(this);
-                this.creationAborted += value;
-                System.Threading.Monitor.Exit(this);
-            }
-            remove
-            {
-                System.Threading.Monitor.Enter(this);
-                this.creationAborted -= value;
-                System.Threading.Monitor.Exit(this);
-            }
+            add { this.InspectionAborted += value; }
+            remove { this.InspectionAborted -= value; }
         }
 
         public XdbArchiveCreationStep()
         {
-            InitializeComponent();
-
-            this.progressReportControl.Aborted += new EventHandler(progressReportControl_Aborted);
-            this.progressReportControl.Retried += new EventHandler(progressReportControl_Retried);
-        }
-
-        /// <summary>
-        /// Each activation clears the previous run's progress display and sets all four wizard
-        /// flags false. It then asks for the creation, and nothing is requested if there is no
-        /// subscriber.
-        /// </summary>
-        protected override void OnActivate()
-        {
-            this.progressReportControl.InitializeUIState();
-            this.SetWizardState(false, false, false, false);
-
-            if (this.needBeginCreation != null)
-            {
-                this.needBeginCreation(this, System.EventArgs.Empty);
-            }
-        }
-
-        /// <summary>
-        /// Returns the control itself, so progress calls made through this listener land on this
-        /// step's display.
-        /// </summary>
-        public IProgressListener ProgressListener
-        {
-            get { return this.progressReportControl; }
-        }
-
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        protected override void Dispose( bool disposing )
-        {
-            if( disposing )
-            {
-                if(components != null)
-                {
-                    components.Dispose();
-                }
-            }
-            base.Dispose( disposing );
-        }
-
-        private void progressReportControl_Aborted(object sender, EventArgs e)
-        {
-            // After an abort, the flags take the values the path selection step starts with. This
-            // happens before subscribers hear of the abort.
-            this.SetWizardState(true, false, true, false);
-            if (this.creationAborted != null)
-            {
-                this.creationAborted(this, EventArgs.Empty);
-            }
-        }
-
-        private void progressReportControl_Retried(object sender, EventArgs e)
-        {
-            // Retry restores the running state and requests the creation again. It does not
-            // reset the progress display.
-            this.SetWizardState(false, false, false, false);
-            if (this.needBeginCreation != null)
-            {
-                this.needBeginCreation(this, EventArgs.Empty);
-            }
-        }
-
-        #region Windows Form Designer generated code
-        /// <summary>
-        /// Required method for Designer support - do not modify
-        /// the contents of this method with the code editor.
-        /// </summary>
-        private void InitializeComponent()
-        {
-            this.progressReportControl = new ProgressReportControl();
-            this.SuspendLayout();
-
-            // 
-            // progressReportControl
-            // 
-            this.progressReportControl.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-            this.progressReportControl.Location = new System.Drawing.Point(40, 88);
-            this.progressReportControl.Name = "progressReportControl";
-            this.progressReportControl.Size = new System.Drawing.Size(500, 128);
-            this.progressReportControl.TabIndex = 3;
-            this.Controls.Add(this.progressReportControl);
-
-            // XdbArchiveCreationStep
             this.Name = "XdbArchiveCreationStep";
             this.Subtitle = "Creating the backup file of the database. Please wait...";
             this.Title = "Backup File Creation";
-
-            this.Controls.SetChildIndex(this.progressReportControl, 0);
-            this.ResumeLayout (false);
         }
-        #endregion
     }
 }
