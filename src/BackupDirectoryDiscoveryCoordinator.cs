@@ -139,6 +139,24 @@ namespace Agilent.B1500.StaDaemon
         }
 
         /// <summary>
+        /// After a successful restore the swap has moved the database out of the temporary folder
+        /// of a copy, which is then removed.
+        /// </summary>
+        public void Cleanup(bool succeeded)
+        {
+            if (succeeded && tempPath.Length != 0)
+            {
+                try
+                {
+                    Directory.Delete(tempPath, true);
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        /// <summary>
         /// Walks the folder, each folder before its files and subfolders, through
         /// DatabaseEntryInspector, counting files, bytes and entries. Anything the inspector
         /// rejects, or a folder that cannot be read, is fatal.

@@ -147,10 +147,12 @@ namespace Agilent.B1500.StaDaemon
 
 
 		/// <summary>
-		/// Lets the zip and bkf discoverers clean up; they are told whether the restore succeeded.
+		/// Lets the discoverers clean up; they are told whether the restore succeeded.
 		/// </summary>
 		private void gui_Closed(object sender, EventArgs e)
 		{
+			xdbCoord.Cleanup(this.succeeded);
+			dirCoord.Cleanup(this.succeeded);
 			zipCoord.Cleanup(this.succeeded);
 			bkfCoord.Cleanup(this.succeeded);
 		}

@@ -31,6 +31,7 @@ namespace Agilent.B1500.StaDaemon
         private string path;
         private string rootDirectory;
         private int numFiles;
+        private string tempPath;
 
         /// <summary>
         /// Set by the abort handlers on the UI thread and polled by the worker between entries.
@@ -52,6 +53,7 @@ namespace Agilent.B1500.StaDaemon
             this.path = String.Empty;
             this.rootDirectory = String.Empty;
             this.numFiles = 0;
+            this.tempPath = String.Empty;
             this.aborted = false;
 
             // Every event raised here gets an empty handler so it can be raised without a null
@@ -173,7 +175,7 @@ namespace Agilent.B1500.StaDaemon
             listener.EnableProgress(true);
             listener.EnableAbortRetry(true);
 
-            string tempPath = Path.Combine(currentDatabaseDrive, BackupDirectoryDiscoveryCoordinator.GetTempName());
+            tempPath = Path.Combine(currentDatabaseDrive, BackupDirectoryDiscoveryCoordinator.GetTempName());
             try
             {
                 Directory.CreateDirectory(tempPath);
@@ -225,6 +227,18 @@ namespace Agilent.B1500.StaDaemon
             listener.SetTitle("Expansion completed.");
             listener.EnableAbortRetry(false);
             Discovered(this, new PathEventArgs(Path.Combine(tempPath, rootDirectory)));
+        }
+
+        /// <summary>
+        /// After a successful restore the swap has moved the database out of the temporary folder,
+        /// which is then removed.
+        /// </summary>
+        public void Cleanup(bool succeeded)
+        {
+            if (succeeded && tempPath.Length != 0)
+            {
+                DeleteDirectory(tempPath);
+            }
         }
 
         /// <summary>

@@ -42,10 +42,20 @@ namespace Agilent.B1500.StaDaemon.Tests
                 wizard.Dispose();
             Directory.Delete(Path.GetDirectoryName(current), true);
             Directory.Delete(scratch, true);
-            // The temporary folders that the restore made on the database drive.
+            foreach (string folder in NewDriveFolders())
+                Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// The temporary folders that the restore made on the database drive.
+        /// </summary>
+        List<string> NewDriveFolders()
+        {
+            List<string> result = new List<string>();
             foreach (string folder in Directory.GetDirectories(Path.GetPathRoot(current)))
                 if (!driveFolders.Contains(folder) && Path.GetFileName(folder).StartsWith("tmp"))
-                    Directory.Delete(folder, true);
+                    result.Add(folder);
+            return result;
         }
 
         string Log
@@ -159,7 +169,8 @@ namespace Agilent.B1500.StaDaemon.Tests
         }
 
         /// <summary>
-        /// From the replacement on, both kinds of backup take the same steps.
+        /// From the replacement on, both kinds of backup take the same steps; the wizard is closed
+        /// at the end, which removes the temporary folder of the restore.
         /// </summary>
         void Replace(bool deleteOldDatabase, bool updateLibrary)
         {
@@ -170,6 +181,7 @@ namespace Agilent.B1500.StaDaemon.Tests
             ((CheckBox)step.Controls["updateApplicationLibraryCheckBox"]).Checked = updateLibrary;
             Next(typeof(DatabaseDeletionStep));
             Await(typeof(RestorationCompletionStep));
+            wizard.Close();
         }
 
         /// <summary>
@@ -194,6 +206,7 @@ namespace Agilent.B1500.StaDaemon.Tests
             Assert.False(File.Exists(Path.Combine(current, "old.txt")));
             Assert.True(File.Exists(Path.Combine(current, "lib/ws1/inf.dat")));
             Assert.Empty(OldDatabases());
+            Assert.Empty(NewDriveFolders());
         }
 
         [Fact]
@@ -209,6 +222,7 @@ namespace Agilent.B1500.StaDaemon.Tests
             Assert.True(File.Exists(Path.Combine(current, "lib/ws1/inf.dat")));
             Assert.True(File.Exists(Path.Combine(backup, "lib/ws1/inf.dat")));
             Assert.True(File.Exists(Path.Combine(OldDatabases()[0], "old.txt")));
+            Assert.Empty(NewDriveFolders());
         }
 
         [Theory]

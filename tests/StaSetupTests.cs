@@ -38,6 +38,16 @@ namespace Agilent.B1500.StaDaemon.Tests
             }
         }
 
+        /// <summary>
+        /// The program copied into the scratch folder with its own configuration.
+        /// </summary>
+        void CopyOfStaSetup(string config)
+        {
+            foreach (string file in new string[] { "StaSetup.exe", "Nls.dll" })
+                File.Copy(Path.Combine(TestTree.Daemon, file), Path.Combine(scratch, file));
+            File.WriteAllText(Path.Combine(scratch, "StaDaemon.exe.config"), config);
+        }
+
         [Fact]
         public void RunsMigUpdAndAppOnTheConfiguredDatabase()
         {
@@ -64,17 +74,27 @@ namespace Agilent.B1500.StaDaemon.Tests
         public void OnAFolderWithoutDatabase_StopsAtTheFirstToolAndFailsWithItsError()
         {
             string empty = Directory.CreateDirectory(Path.Combine(scratch, "empty")).FullName;
-            foreach (string file in new string[] { "StaSetup.exe", "Nls.dll" })
-                File.Copy(Path.Combine(TestTree.Daemon, file), Path.Combine(scratch, file));
             string config = File.ReadAllText(Path.Combine(TestTree.Daemon, "StaDaemon.exe.config"));
-            config = config.Replace(Path.Combine(TestTree.Out, "Database/1"), empty);
-            File.WriteAllText(Path.Combine(scratch, "StaDaemon.exe.config"), config);
+            CopyOfStaSetup(config.Replace(Path.Combine(TestTree.Out, "Database/1"), empty));
 
             Assert.NotEqual(0, StaSetup(scratch, "\"" + TestTree.Daemon + "\" upd mig"));
             Assert.Contains("StaUpd.exe started with: /DIRPATH:" + empty, output);
             Assert.DoesNotContain("DbMigr.exe", output);
             Assert.Contains("DirectoryNotFoundException: The folder " + empty + " holds no database", error);
             Assert.Contains("DirectoryNotFoundException", File.ReadAllText(Path.Combine(scratch, "StaSetup.err")));
+        }
+
+        /// <summary>
+        /// A configuration that is no XML ends in catalog message 1002, with its text.
+        /// </summary>
+        [Fact]
+        public void WithABrokenConfiguration_FailsWithTheCatalogMessage()
+        {
+            CopyOfStaSetup("<configuration><Broken></configuration>");
+
+            Assert.NotEqual(0, StaSetup(scratch, "\"" + TestTree.Daemon + "\" mig"));
+            Assert.Equal("", output);
+            Assert.Contains("The configuration file StaDaemon.exe.config is not valid: ", File.ReadAllText(Path.Combine(scratch, "StaSetup.err")));
         }
     }
 }
