@@ -146,13 +146,7 @@ namespace Agilent.B1500.StaDaemon
         {
             if (succeeded && tempPath.Length != 0)
             {
-                try
-                {
-                    Directory.Delete(tempPath, true);
-                }
-                catch (Exception)
-                {
-                }
+                DeleteDirectory(tempPath);
             }
         }
 
@@ -236,13 +230,7 @@ namespace Agilent.B1500.StaDaemon
                 return;
             }
 
-            try
-            {
-                Directory.Delete(tempPath, true);
-            }
-            catch (Exception)
-            {
-            }
+            DeleteDirectory(tempPath);
 
             if (copier.IsCanceled)
             {
@@ -268,6 +256,20 @@ namespace Agilent.B1500.StaDaemon
             string name = Path.GetTempFileName();
             File.Delete(name);
             return Path.GetFileNameWithoutExtension(name);
+        }
+
+        /// <summary>
+        /// Best effort: a folder that cannot be deleted is left.
+        /// </summary>
+        internal static void DeleteDirectory(string path)
+        {
+            try
+            {
+                Directory.Delete(path, true);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private static void Fallback(object sender, EventArgs e)

@@ -189,7 +189,7 @@ namespace Agilent.B1500.StaDaemon
                         if (aborted)
                         {
                             stream.Close();
-                            DeleteDirectory(tempPath);
+                            BackupDirectoryDiscoveryCoordinator.DeleteDirectory(tempPath);
                             listener.SetTitle("Expansion aborted.");
                             return;
                         }
@@ -213,13 +213,13 @@ namespace Agilent.B1500.StaDaemon
             }
             catch (SystemException ex)
             {
-                DeleteDirectory(tempPath);
+                BackupDirectoryDiscoveryCoordinator.DeleteDirectory(tempPath);
                 FatalErrorOccured(this, new ExceptionEventArgs(new CorruptXdbArchiveException(path, ex)));
                 return;
             }
             catch (SharpZipBaseException)
             {
-                DeleteDirectory(tempPath);
+                BackupDirectoryDiscoveryCoordinator.DeleteDirectory(tempPath);
                 FatalErrorOccured(this, new ExceptionEventArgs(new CorruptXdbArchiveException(path)));
                 return;
             }
@@ -237,21 +237,7 @@ namespace Agilent.B1500.StaDaemon
         {
             if (succeeded && tempPath.Length != 0)
             {
-                DeleteDirectory(tempPath);
-            }
-        }
-
-        /// <summary>
-        /// Best effort: a folder that cannot be deleted is left.
-        /// </summary>
-        private static void DeleteDirectory(string path)
-        {
-            try
-            {
-                Directory.Delete(path, true);
-            }
-            catch (Exception)
-            {
+                BackupDirectoryDiscoveryCoordinator.DeleteDirectory(tempPath);
             }
         }
 
