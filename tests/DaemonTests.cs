@@ -81,9 +81,9 @@ namespace Agilent.B1500.StaDaemon.Tests
             Form dialog = daemon.Form.GpibConfigurationForm;
             Until(delegate { return dialog.Visible; }, "execution mode forced");
             Click(dialog, "buttonCancel");
-            // Mono enables the window again only when the dialog ends with a dialog result.
-            Until(delegate { return !dialog.Visible && daemon.Form.Enabled; }, "dialog closed");
-            daemon.Form.Invoke(new MethodInvoker(delegate { }));
+            // Mono enables the window again only when the dialog ends with a dialog result, and
+            // marshals calls to it (InvokeRequired) only once Load has returned.
+            Until(delegate { return !dialog.Visible && daemon.Form.Enabled && daemon.Form.InvokeRequired; }, "load ended");
             Assert.Equal(withLog, ((MenuItem) Get(daemon.Form, "menuDepotLocation")).Enabled);
         }
 
@@ -237,9 +237,9 @@ namespace Agilent.B1500.StaDaemon.Tests
             StaDaemonConfig config = Configured(true);
             Run(delegate { daemon = new StaDaemon(config); });
             Click(daemon.Form, "buttonStaOperation");
-            Until(delegate { return Get(daemon, "modelFix") != null; }, "model poll started");
+            // The window awaits the poll once it has started.
+            Until(delegate { return ((Button) Get(daemon.Form, "buttonStaOperation")).Text == "Cancel"; }, "model poll started");
             int poll = ((Process) Get(Get(daemon, "modelFix"), "process")).Id;
-            Assert.Equal("Cancel", ((Button) Get(daemon.Form, "buttonStaOperation")).Text);
             Close();
             Assert.True(Gone(poll));
         }
@@ -350,7 +350,20 @@ namespace Agilent.B1500.StaDaemon.Tests
 
         void Close()
         {
-            daemon.Form.BeginInvoke(new MethodInvoker(daemon.Form.Close));
+            // Shown again after an auto start, the window re-creates its handle (ShowInTaskbar);
+            // a call in between finds none and is made again. A call made just before still runs.
+            Until(delegate
+            {
+                try
+                {
+                    daemon.Form.BeginInvoke(new MethodInvoker(daemon.Form.Close));
+                    return true;
+                }
+                catch (InvalidOperationException)
+                {
+                    return false;
+                }
+            }, "close posted");
             Ended();
         }
 
