@@ -160,6 +160,16 @@ namespace Agilent.B1500.StaDaemon
                     {
                         exception = CreateInvocationException(e);
                     }
+                    catch (NlsException e)
+                    {
+                        exception = CreateInvocationException(e);
+                    }
+                    catch (Exception e)
+                    {
+                        // Any other exception of the executable is stored as well, so it reaches
+                        // Join and does not end the process.
+                        exception = CreateInvocationException(new SystemException(e.Message, e));
+                    }
                 }
                 finally
                 {

@@ -131,8 +131,13 @@ namespace Agilent.B1500.StaDaemon
 			this.mutex.WaitOne();
 			try {
 				if (this.process != null) {
-					// A second Start while running leaves the existing process alone.
-					return; // Do nothing if is already running.
+					if (!this.process.HasExited) {
+						// A second Start while running leaves the existing process alone.
+						return; // Do nothing if is already running.
+					}
+					// A process that has exited by itself is released and started again.
+					this.process.Close();
+					this.process = null;
 				}
 
 				try {
@@ -158,9 +163,13 @@ namespace Agilent.B1500.StaDaemon
 				}
 
 				// The stop character goes through redirected standard input and must be flushed,
-				// or the child never sees it.
-				this.process.StandardInput.Write(Instruction.Stop);
-				this.process.StandardInput.Flush();
+				// or the child never sees it. A child that has already exited has closed its input;
+				// the wait below then reports it as exited.
+				try {
+					this.process.StandardInput.Write(Instruction.Stop);
+					this.process.StandardInput.Flush();
+				} catch (IOException) {
+				}
 				// On timeout the process is kept and the timer keeps running, so the caller may
 				// retry or call Kill.
 				if (this.process.WaitForExit((int)timeout.TotalMilliseconds)) {
@@ -205,8 +214,20 @@ namespace Agilent.B1500.StaDaemon
 		private void ReactToFoe(Object sender, ElapsedEventArgs args)
 		{
 			// Runs on a timer thread every 500 ms; Kill takes the same mutex as Start and Stop.
-			if (Process.GetProcessesByName(Foe.ConnectionExpert).Length > 0) {
-				this.Kill();
+			// Ticks may overlap, so only the tick that finds the process and kills it raises
+			// Raided; the event is raised after the mutex is released.
+			bool killed = false;
+			this.mutex.WaitOne();
+			try {
+				if (this.process != null && Process.GetProcessesByName(Foe.ConnectionExpert).Length > 0) {
+					this.Kill();
+					killed = true;
+				}
+			}
+			finally {
+				this.mutex.ReleaseMutex();
+			}
+			if (killed) {
 				this.raided(this, EventArgs.Empty);
 			}
 		}

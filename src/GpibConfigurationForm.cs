@@ -154,9 +154,9 @@ namespace Agilent.B1500.StaDaemon
 			get { return onlineRadioButton.Enabled; }
 			set {
 				onlineRadioButton.Enabled = value;
-				// Enabling online forces Offline to be checked; disabling leaves the current check
+				// Disabling online forces Offline to be checked; enabling leaves the current check
 				// as it is.
-				offlineRadioButton.Checked = offlineRadioButton.Checked || value;
+				offlineRadioButton.Checked = offlineRadioButton.Checked || !value;
 			}
 		}
 		

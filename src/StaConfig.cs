@@ -94,12 +94,13 @@ namespace Agilent.B1500.StaDaemon {
 			psInfo.FileName = "cscript.exe";
 			psInfo.Arguments = arguments;
 
-			Process ps = Process.Start(psInfo);
-			// The call blocks until the script ends, and a nonzero exit code becomes an exception
-			// that Main reports.
-			ps.WaitForExit();
-			if(0 != ps.ExitCode) { 
-				throw new ApplicationException("Configre script failed.");
+			using (Process ps = Process.Start(psInfo)) {
+				// The call blocks until the script ends, and a nonzero exit code becomes an
+				// exception that Main reports.
+				ps.WaitForExit();
+				if(0 != ps.ExitCode) { 
+					throw new ApplicationException("Configre script failed.");
+				}
 			}
 		}
 

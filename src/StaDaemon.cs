@@ -663,7 +663,10 @@ namespace Agilent.B1500.StaDaemon
 			// This line is executed after completion of all method call
 			// triggered by this thread if needed. It means that no invoke
 			// request is created after main form is closed.
-			form.Close ();
+			if (form.InvokeRequired)
+				form.Invoke (new MethodInvoker (form.Close));
+			else
+				form.Close ();
 		}
 
 		/// <summary>

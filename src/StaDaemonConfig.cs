@@ -206,7 +206,11 @@ namespace Agilent.B1500.StaDaemon
 			subDoc.Load (stream);
 			XmlDocument doc = new XmlDocument ();
 			doc.XmlResolver = null;
-			doc.Load (staDaemonConfigFile);
+			// A missing file, whose defaults were used, is created with the options alone.
+			if (File.Exists (staDaemonConfigFile))
+				doc.Load (staDaemonConfigFile);
+			else
+				doc.LoadXml ("<configuration><StaDaemonOption/></configuration>");
 			XmlNode node = doc.SelectSingleNode (staDaemonOptionXPath);
 			node.InnerXml = subDoc.SelectSingleNode ("StaDaemonOption").InnerXml;
 			doc.Save (staDaemonConfigFile);
@@ -218,6 +222,9 @@ namespace Agilent.B1500.StaDaemon
 		/// </summary>
 		private bool IsOptionModified ()
 		{
+			if (!File.Exists (staDaemonConfigFile))
+				return true;
+
 			StaDaemonOption staDaemonOption = ReadStaDaemonOption ();
 
 			if (staDaemonOption.StaServiceOption.GpibConfiguration.InterfaceName != this.staDaemonOption.StaServiceOption.GpibConfiguration.InterfaceName)

@@ -202,10 +202,9 @@ public class StaDaemonForm : System.Windows.Forms.Form
 
     public void Notify( NlsException e )
     {
-        NlsMessage msg = e.NlsMessage;
         // Only the top-level message id goes in the caption. The body lists the whole
         // inner-exception chain.
-        MessageBox.Show( this, CatenateMessages(e), "Message ID: " + msg.Id.ToString() );
+        MessageBox.Show( this, CatenateMessages(e), FormatCaption(e) );
     }
     
     public void Notify( SystemException e, string title )
@@ -218,8 +217,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
     /// </summary>
     public static void Post( NlsException e )
     {
-        NlsMessage msg = e.NlsMessage;
-        Post( CatenateMessages(e), "Message ID: " + msg.Id.ToString() );
+        Post( CatenateMessages(e), FormatCaption(e) );
     }
     
     public static void Post( SystemException e, string title )
@@ -476,6 +474,21 @@ public class StaDaemonForm : System.Windows.Forms.Form
         }
         
         return result;
+    }
+
+    /// <summary>
+    /// As FormatMessage does, a message without a valid key gets "not assigned".
+    /// </summary>
+    private static string FormatCaption( NlsException e )
+    {
+        try
+        {
+            return "Message ID: " + e.NlsMessage.Id.ToString();
+        }
+        catch ( InvalidNlsMessageKeyException )
+        {
+            return "Message ID: not assigned";
+        }
     }
 
     private void SetAutoStartMenuChecked( bool value )

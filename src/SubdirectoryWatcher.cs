@@ -12,7 +12,7 @@ namespace Agilent.B1500.StaDaemon
 
 		private volatile bool aborted;
 		private int count;
-		private Thread polling;
+		private volatile Thread polling;
         private event EventHandler set;
 		
 		public SubdirectoryWatcher(string path)
@@ -113,8 +113,9 @@ namespace Agilent.B1500.StaDaemon
 				}
 
                 // The abort flag is checked after the count, so stopping still takes one final
-                // count.
-                if (this.aborted)
+                // count. A thread that is no longer the polling one ends too, so a Start soon
+                // after Stop does not leave the old thread running beside the new one.
+                if (this.aborted || this.polling != Thread.CurrentThread)
                 {
                     return;
                 }

@@ -1,10 +1,12 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Agilent.B1500.StaDaemon.Tests
@@ -278,6 +280,62 @@ namespace Agilent.B1500.StaDaemon.Tests
             Assert.True(exited.WaitOne(10000));
             Assert.Equal("The instrument model could not be polled: No instrument answered at GPIB0::17.",
                 Assert.Throws<PollModelFailureException>(new Action(result.AssertNoError)).Message);
+        }
+
+        [Fact]
+        public void AServiceFailingWithAnApplicationExceptionFailsJoinAndLeavesTheProcess()
+        {
+            CompilerParameters options = new CompilerParameters();
+            options.GenerateExecutable = true;
+            options.OutputAssembly = Path.Combine(scratch, "Failing.exe");
+            CompilerResults compiled = new CSharpCodeProvider().CompileAssemblyFromSource(options,
+                "class P { static void Main() { throw new System.ApplicationException(\"not ready\"); } }");
+            Assert.Empty(compiled.Errors);
+            StaServiceDomainThread service = new StaServiceDomainThread(scratch, "Failing.exe");
+            service.Start();
+            StaServiceInvocationException e = Assert.Throws<StaServiceInvocationException>(new Action(service.Join));
+            Assert.Equal("not ready", e.GetBaseException().Message);
+        }
+
+        [Fact]
+        public void DisablingOnlineChecksOfflineAndEnablingKeepsTheChoice()
+        {
+            GpibConfigurationForm form = new GpibConfigurationForm();
+            IStaServiceOptionSetupUI line = form;
+            line.LineState = LineState.Online;
+            form.OnlineConfigEnabled = true;
+            Assert.Equal(LineState.Online, line.LineState);
+            form.OnlineConfigEnabled = false;
+            Assert.Equal(LineState.Offline, line.LineState);
+        }
+
+        [Fact]
+        public void AMessageWithoutACatalogEntryIsShownAsNotAssigned()
+        {
+            StaDaemonForm.Post(new Agilent.B1500.Nls.NlsException());
+            using (StaDaemonForm form = new StaDaemonForm())
+                form.Notify(new Agilent.B1500.Nls.NlsException());
+            string box = "Message ID: not assigned|Message ID: not assigned" + Environment.NewLine + "NlsException";
+            Assert.Equal(new object[] { box, box }, boxes.ToArray());
+        }
+
+        [Fact]
+        public void FlexThatExitedByItselfIsStoppedAndStartedAgain()
+        {
+            using (FlexProcess flex = new FlexProcess(new string[] { TestTree.Daemon, "FlexStub.exe" }))
+            {
+                flex.Start();
+                Process first = (Process) Get(flex, "process");
+                first.Kill();
+                first.WaitForExit();
+                flex.Start();
+                Process second = (Process) Get(flex, "process");
+                Assert.False(second.HasExited);
+                second.Kill();
+                second.WaitForExit();
+                Assert.True(flex.Stop(TimeSpan.FromSeconds(5)));
+                Assert.Null(Get(flex, "process"));
+            }
         }
 
         // A desktop configuration file in the scratch folder, from the build's template.
