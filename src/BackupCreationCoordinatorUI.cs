@@ -90,9 +90,11 @@ namespace Agilent.B1500.StaDaemon
 
         private void ShowErrorDialogCore(Exception e)
         {
-            ErrorReportDialog errorReportDialog = new ErrorReportDialog(e);
             // Modal and owned by the wizard, so it stays in front of it.
-            errorReportDialog.ShowDialog(this);
+            using (ErrorReportDialog errorReportDialog = new ErrorReportDialog(e))
+            {
+                errorReportDialog.ShowDialog(this);
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -88,9 +88,11 @@ namespace Agilent.B1500.StaDaemon
             string path,
             DatabaseInspector.WorkspaceInfo[] workspaces)
         {
-            DatabaseSummaryDialog dialog =
-                new DatabaseSummaryDialog(path, workspaces);
-            dialog.ShowDialog(this);
+            using (DatabaseSummaryDialog dialog =
+                new DatabaseSummaryDialog(path, workspaces))
+            {
+                dialog.ShowDialog(this);
+            }
         }
         #endregion Public methods
 

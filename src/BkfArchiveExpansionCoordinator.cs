@@ -72,7 +72,7 @@ namespace Agilent.B1500.StaDaemon
                 RunNtBackupDelegate runNtBackup = new RunNtBackupDelegate(RunNtBackup);
                 // Runs on a thread-pool thread. OnNtBackupEnded runs there too, after the tool
                 // exits or fails to start.
-                runNtBackup.BeginInvoke(new AsyncCallback(OnNtBackupEnded), null);
+                runNtBackup.BeginInvoke(new AsyncCallback(OnNtBackupEnded), runNtBackup);
             }
         }
 
@@ -80,7 +80,13 @@ namespace Agilent.B1500.StaDaemon
         {
             try
             {
+                Process previous = ntBackupProcess;
                 ntBackupProcess = Process.Start("ntbackup.exe");
+                // The earlier run has exited; its process object is released.
+                if (previous != null)
+                {
+                    previous.Close();
+                }
                 ntBackupProcess.WaitForExit();
             }
             catch (Exception e)
@@ -114,6 +120,7 @@ namespace Agilent.B1500.StaDaemon
         /// </summary>
         private void OnNtBackupEnded(IAsyncResult ar)
         {
+            ((RunNtBackupDelegate) ar.AsyncState).EndInvoke(ar);
             if (NtBackupSucceeded() && ArchiveExpanded())
             {
                 gui.AllowUserToProceed(true);

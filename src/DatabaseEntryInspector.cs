@@ -63,8 +63,9 @@ namespace Agilent.B1500.StaDaemon {
 		}
 
 		public void Inspect(string entry) {
-			// One trailing separator is removed, so "x\lib\" and "x/lib" are both seen as the lib
-			// directory.
+			// Backslashes become '/' and one trailing separator is removed, so "x\lib\" and
+			// "x/lib" are both seen as the lib directory, and root and entries are compared alike.
+			entry = entry.Replace( "\\", "/" );
 			if ( entry.EndsWith( "\\" ) || entry.EndsWith( "/" ) ) {
 				entry = entry.Remove( entry.Length - 1, 1 );
 			}
@@ -81,11 +82,11 @@ namespace Agilent.B1500.StaDaemon {
 				}
 			}
 			else {
-				// Entries must contain the root; the root plus one separator is removed and
-				// backslashes become '/', so "root\lib\fmc.lst" matches FmcLst.
-				if ( this.libDirectoryExists && entry.IndexOf( rootDir ) >= 0 ) {
-					entry = entry.Remove( 0, rootDir.Length + 1 );
-					entry = entry.Replace( "\\", "/" );
+				// Entries must contain the root; the root plus one separator is removed, so
+				// "root\lib\fmc.lst" matches FmcLst. An empty root, of a lib at the top, has no
+				// separator after it.
+				if ( this.libDirectoryExists && entry.IndexOf( rootDir.Replace( "\\", "/" ) ) >= 0 ) {
+					entry = entry.Remove( 0, rootDir.Length == 0 ? 0 : rootDir.Length + 1 );
 
 					if ( entry == HardwareProfile ) {
 						this.hardwareProfileExists = true;

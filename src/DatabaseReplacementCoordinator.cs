@@ -39,7 +39,7 @@ namespace Agilent.B1500.StaDaemon
 
 		private DirectoryDelete deleter;
 
-		private bool aborted;
+		private volatile bool aborted;
 
 		/// <summary>
 		/// numTotalFiles must be positive; empty or null paths and a null gui are rejected before
@@ -283,6 +283,9 @@ namespace Agilent.B1500.StaDaemon
 		{
 			deleter = new DirectoryDelete(new String[] {movePath});
 			deleter.Reported +=new EventHandler(deleter_Reported);
+			// An abort pressed before this deleter was assigned reached no deleter or the old one.
+			if (aborted)
+				deleter.Abort();
 
 			gui.ProgressListener.SetTitle("Deleting old database contents...");
 			gui.ProgressListener.EnableProgress(false);
@@ -341,7 +344,8 @@ namespace Agilent.B1500.StaDaemon
 		{
 			// Set before Abort so a following NeedDeleteDatabase takes the "aborted" branch.
 			aborted = true;
-			deleter.Abort();
+			if (deleter != null)
+				deleter.Abort();
 		}
 
 		private void gui_DatabaseDeletionRetried(object sender, EventArgs e)

@@ -130,7 +130,7 @@ namespace Agilent.B1500.StaDaemon
 
 		private void Gui_Committed(object sender, EventArgs args)
 		{
-			// If the path is valid but unchanged, nothing is done and the dialog stays open.
+			// If the path is valid but unchanged, nothing is moved and the dialog closes.
 			if(IsDepotPathValid(depotLocation.Path))
 			{
 				if(depotLocation.Path != gui.Path)
@@ -145,6 +145,10 @@ namespace Agilent.B1500.StaDaemon
 					moveCoord.Failed += new ExceptionEventHandler(moveCoord_Failed);
 					
 					moveCoord.Start();
+					gui.HideDialog();
+				}
+				else
+				{
 					gui.HideDialog();
 				}
 			}

@@ -348,10 +348,12 @@ namespace Agilent.B1500.StaDaemon
             startInfo.FileName = fileName;                         // 実行スクリプト
             // The path is quoted so paths containing spaces reach the script as a single argument.
             startInfo.Arguments = Quote(path);                     // スクリプトの引数
-            Process process = Process.Start(startInfo);
-            // Blocks until the script exits, so sharing is set on each folder before any files are
-            // copied into it.
-            process.WaitForExit();
+            using (Process process = Process.Start(startInfo))
+            {
+                // Blocks until the script exits, so sharing is set on each folder before any files
+                // are copied into it.
+                process.WaitForExit();
+            }
         }
 
         private static string Quote(string value)

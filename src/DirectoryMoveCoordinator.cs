@@ -92,8 +92,15 @@ namespace Agilent.B1500.StaDaemon
 
         }
 
+        private delegate DialogResult ShowConfirmDelegate(string message);
+
         private DialogResult ShowConfirm(string message)
         {
+            // The completions run on the workers' threads; the box is shown on the dialog's thread.
+            if (gui.InvokeRequired)
+            {
+                return (DialogResult) gui.Invoke(new ShowConfirmDelegate(ShowConfirm), new object[] { message });
+            }
             return MessageBox.Show(gui, message, "Confirm", MessageBoxButtons.OKCancel);
         }
 

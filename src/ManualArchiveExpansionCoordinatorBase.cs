@@ -151,8 +151,8 @@ namespace Agilent.B1500.StaDaemon
             string path = e.Path;
             string root = Path.GetPathRoot(e.Path);
 
-            // This is plain string equality, so the root must match exactly, including case.
-            if (root != currentDatabaseDrive)
+            // The root is compared ignoring case, as drive letters are.
+            if (string.Compare(root, currentDatabaseDrive, true) != 0)
             {
                 gui.Alert(suggestedPath, new OutOfDatabaseDriveException(root, currentDatabaseDrive));
                 return;

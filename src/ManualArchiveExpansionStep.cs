@@ -92,8 +92,10 @@ namespace Agilent.B1500.StaDaemon
 		public void Alert(string suggestedPath, Exception e)
 		{
 			// The dialog is modal and shown before the suggested path is applied.
-			ErrorReportDialog dlg = new ErrorReportDialog(e);
-			dlg.ShowDialog(this);
+			using (ErrorReportDialog dlg = new ErrorReportDialog(e))
+			{
+				dlg.ShowDialog(this);
+			}
 			
 			this.BeginSetPath(suggestedPath);
 		}
@@ -216,8 +218,12 @@ namespace Agilent.B1500.StaDaemon
 		{
             this.pathTextBox.Text = path;
 			// Setting the path reapplies the wizard state, including any pending change to
-			// allowUserToProceed.
-			this.SetWizardState(true, this.allowUserToProceed, true, false);
+			// allowUserToProceed, unless instructions are showing; then it applies when the
+			// form closes.
+			if (this.instructionForm == null)
+			{
+				this.SetWizardState(true, this.allowUserToProceed, true, false);
+			}
 		}		
 		#endregion UI thread
 

@@ -89,13 +89,25 @@ namespace Agilent.B1500.StaDaemon
         }
         
         /// <summary>
-        /// Called from the worker thread that raised Completed, not the UI thread; the cursor reset
-        /// and the subscribers run there.
+        /// Called from the worker thread that raised Completed, not the UI thread; the subscribers
+        /// run there, and the cursor is reset on the dialog's UI thread.
         /// </summary>
         private void operation_Completed(object sender, EventArgs e)
         {
-			this.gui.Cursor = Cursors.Default;
+            if (this.gui.InvokeRequired)
+            {
+                this.gui.Invoke(new MethodInvoker(this.ResetCursor));
+            }
+            else
+            {
+                this.ResetCursor();
+            }
             this.onCompleted(this, EventArgs.Empty);
+        }
+
+        private void ResetCursor()
+        {
+			this.gui.Cursor = Cursors.Default;
         }
 
         private void operation_Reported(object sender, EventArgs e)

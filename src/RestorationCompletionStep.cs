@@ -25,8 +25,8 @@ namespace Agilent.B1500.StaDaemon
 		/// </summary>
 		protected override void OnActivate()
 		{
-			// Back is enabled only when there is a step to go back to.
-			SetWizardState(this.PreviousStep != null, true, false, true);
+			// The restore has finished, so only Finish is offered.
+			SetWizardState(false, true, false, true);
 		}
 		
 		/// <summary>

@@ -25,6 +25,8 @@ namespace Agilent.B1500.StaDaemon.Tests
         {
             // DirectoryCopy runs its scripts by name, and Mono looks for them in the current folder.
             Environment.CurrentDirectory = TestTree.Daemon;
+            // The move's dialog is touched from its workers only through Invoke; Mono checks it.
+            Control.CheckForIllegalCrossThreadCalls = true;
             depot = new DepotLocation(source);
             DepotLocationSetupCoordinator coordinator = new DepotLocationSetupCoordinator(depot, ui);
             coordinator.Modified += delegate { modified = true; };
@@ -34,6 +36,7 @@ namespace Agilent.B1500.StaDaemon.Tests
         public void Dispose()
         {
             Environment.CurrentDirectory = currentDirectory;
+            Control.CheckForIllegalCrossThreadCalls = false;
             Directory.Delete(Path.GetDirectoryName(source), true);
             Directory.Delete(target, true);
         }

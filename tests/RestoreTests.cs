@@ -64,20 +64,24 @@ namespace Agilent.B1500.StaDaemon.Tests
         }
 
         /// <summary>
-        /// The sample database as an .xdb: a tar under the root folder "1", folders included.
+        /// The sample database as an .xdb: a tar under the root folder "1", folders included, or
+        /// under another root with its own separator.
         /// </summary>
-        string Xdb(string omit)
+        string Xdb(string omit, string root = "1/")
         {
             string path = Path.Combine(scratch, "backup.xdb");
             using (TarOutputStream tar = new TarOutputStream(File.Create(path), Encoding.UTF8))
-                AddEntries(tar, TestTree.SampleDatabase, "1/", omit);
+                AddEntries(tar, TestTree.SampleDatabase, root, omit, root.EndsWith("\\") ? "\\" : "/");
             return path;
         }
 
-        static void AddEntries(TarOutputStream tar, string directory, string name, string omit)
+        static void AddEntries(TarOutputStream tar, string directory, string name, string omit, string separator)
         {
-            tar.PutNextEntry(TarEntry.CreateTarEntry(name));
-            tar.CloseEntry();
+            if (name.Length > 0)
+            {
+                tar.PutNextEntry(TarEntry.CreateTarEntry(name));
+                tar.CloseEntry();
+            }
             foreach (string file in Directory.GetFiles(directory))
             {
                 if (Path.GetFileName(file) == omit)
@@ -90,7 +94,7 @@ namespace Agilent.B1500.StaDaemon.Tests
                 tar.CloseEntry();
             }
             foreach (string subdirectory in Directory.GetDirectories(directory))
-                AddEntries(tar, subdirectory, name + Path.GetFileName(subdirectory) + "/", omit);
+                AddEntries(tar, subdirectory, name + Path.GetFileName(subdirectory) + separator, omit, separator);
         }
 
         /// <summary>
@@ -223,6 +227,44 @@ namespace Agilent.B1500.StaDaemon.Tests
             Assert.True(File.Exists(Path.Combine(backup, "lib/ws1/inf.dat")));
             Assert.True(File.Exists(Path.Combine(OldDatabases()[0], "old.txt")));
             Assert.Empty(NewDriveFolders());
+        }
+
+        /// <summary>
+        /// The root is found from the lib folder's entry: none when lib is at the top, or one
+        /// written with backslashes.
+        /// </summary>
+        [Theory]
+        [InlineData("")]
+        [InlineData("x\\1\\")]
+        public void AnXdbWithItsLibAtTheTopOrUnderABackslashedRootPassesTheInspection(string root)
+        {
+            Start(true, Xdb(null, root));
+            Next(typeof(XdbArchivePathSelectionStep));
+            Await(typeof(RestorationConfirmationStep));
+            Assert.Equal("", Log);
+        }
+
+        /// <summary>
+        /// The watcher of the manual expansion, stopped and started again at once: the first
+        /// polling thread ends at its next pass.
+        /// </summary>
+        [Fact]
+        public void AWatcherStartedAgainAtOnceEndsItsFirstPollingThread()
+        {
+            Type type = typeof(StaDaemon).Assembly.GetType("Agilent.B1500.StaDaemon.SubdirectoryWatcher");
+            object watcher = Activator.CreateInstance(type, scratch);
+            type.GetMethod("Start").Invoke(watcher, null);
+            Thread first = (Thread) type.GetField("polling", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(watcher);
+            type.GetMethod("Stop").Invoke(watcher, null);
+            type.GetMethod("Start").Invoke(watcher, null);
+            try
+            {
+                Assert.True(first.Join(3000));
+            }
+            finally
+            {
+                type.GetMethod("Stop").Invoke(watcher, null);
+            }
         }
 
         [Theory]
