@@ -66,7 +66,7 @@ namespace Agilent.B1500.StaDaemon {
 			// Backslashes become '/' and one trailing separator is removed, so "x\lib\" and
 			// "x/lib" are both seen as the lib directory, and root and entries are compared alike.
 			entry = entry.Replace( "\\", "/" );
-			if ( entry.EndsWith( "\\" ) || entry.EndsWith( "/" ) ) {
+			if ( entry.EndsWith( "/" ) ) {
 				entry = entry.Remove( entry.Length - 1, 1 );
 			}
 			// The first entry ending in "lib" sets the root; entries listed before it are ignored

@@ -457,16 +457,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
             NlsException nlsEx = (NlsException) ex;
             // An NlsMessage without a valid key throws when its Id is read. In that case the text
             // is still shown with "not assigned".
-            try
-            {
-                result = "Message ID: " + nlsEx.NlsMessage.Id.ToString()
-                        + Environment.NewLine + nlsEx.NlsMessage.Value;
-            }
-            catch ( InvalidNlsMessageKeyException )
-            {
-                result = "Message ID: not assigned"
-                        + Environment.NewLine + nlsEx.NlsMessage.Value;
-            }
+            result = FormatCaption( nlsEx ) + Environment.NewLine + nlsEx.NlsMessage.Value;
         }
         else
         {
@@ -477,7 +468,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
     }
 
     /// <summary>
-    /// As FormatMessage does, a message without a valid key gets "not assigned".
+    /// "Message ID: " with the id, or "not assigned" for a message without a valid key.
     /// </summary>
     private static string FormatCaption( NlsException e )
     {
