@@ -11,7 +11,7 @@ using Xunit;
 namespace Agilent.B1500.StaDaemon.Tests
 {
     /// <summary>
-    /// Job 8: the backup wizard's coordinator writing the .xdb archive, driven through the real
+    /// The backup wizard's coordinator writing the .xdb archive, driven through the real
     /// step collection, or through BackupUI where a step would open a modal dialog.
     /// </summary>
     public class BackupTests : IDisposable

@@ -12,7 +12,7 @@ using Xunit;
 namespace Agilent.B1500.StaDaemon.Tests
 {
     /// <summary>
-    /// Jobs 1–7 and 12–14: the daemon built as Main builds it, its window run on a UI thread of its
+    /// The daemon built as Main builds it, its window run on a UI thread of its
     /// own from out/Daemon with the stand-ins of out/Service; each message box is recorded as
     /// "caption|text" and answered.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace Agilent.B1500.StaDaemon.Tests
 {
     /// <summary>
-    /// Job 11: Option › Database › Move, committed on the setup form and carried out by
+    /// Option › Database › Move, committed on the setup form and carried out by
     /// DepotLocationSetupCoordinator and DirectoryMoveCoordinator with the real count, copy and
     /// delete and the sharing script stand-ins of out/Daemon.
     /// </summary>

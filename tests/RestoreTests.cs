@@ -11,7 +11,7 @@ using Xunit;
 namespace Agilent.B1500.StaDaemon.Tests
 {
     /// <summary>
-    /// Jobs 9 and 10: the restore wizard, DatabaseRestorationCoordinatorUI with
+    /// The restore wizard, DatabaseRestorationCoordinatorUI with
     /// DatabaseRestorationCoordinator as StaDaemon.RestoreDatabase joins them, clicked through
     /// over a copy of the sample database, with the tool and script stand-ins of out/.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Agilent.B1500.StaDaemon.Tests
 {
     /// <summary>
-    /// Job 16: StaConfig.exe run in its folder, where it finds configure_app_data.vbs and the
+    /// StaConfig.exe run in its folder, where it finds configure_app_data.vbs and the
     /// stand-in of the Windows script host.
     /// </summary>
     public class StaConfigTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace Agilent.B1500.StaDaemon.Tests
 {
     /// <summary>
-    /// Job 15: StaSetup.exe run as a user runs it, on the database of out/Daemon's configuration
+    /// StaSetup.exe run as a user runs it, on the database of out/Daemon's configuration
     /// or, from a copy of the program with its own configuration, on a folder with no database.
     /// </summary>
     public class StaSetupTests : IDisposable
