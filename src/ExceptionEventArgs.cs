@@ -12,10 +12,8 @@ namespace Agilent.B1500.StaDaemon
 			// here.
 			if (exception == null) {
 				throw new ArgumentNullException();
-			} else {
-				this.exception = exception;
-				return;
 			}
+			this.exception = exception;
 		}
 
 		public Exception Exception {

@@ -48,7 +48,7 @@ namespace Agilent.B1500.StaDaemon
 		// To react to Connection Expert:
 		private EventHandler raided;
 		
-		public FlexProcess() : this((string)null, (string)null, (string)null)
+		public FlexProcess() : this(null, null, null)
 		{
 			// Do nothing.
 		}
@@ -102,7 +102,7 @@ namespace Agilent.B1500.StaDaemon
 			this.alerter = new System.Timers.Timer(500);
 			// The watchdog is wired only for the real program, so the stub keeps running while
 			// Connection Expert is open.
-			if (Path.GetFileName(info.FileName) != "FlexStub.exe") {
+			if (Path.GetFileName(info.FileName) != Fallback.Executable) {
 				alerter.Elapsed += new ElapsedEventHandler(ReactToFoe);
 			}
 

@@ -166,8 +166,6 @@ namespace Agilent.B1500.StaDaemon
 				components.Dispose();
 			}
 			base.Dispose(disposing);
-			
-			return;
 		}
 
 		#region Windows Form Designer generated code

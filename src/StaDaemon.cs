@@ -153,8 +153,8 @@ namespace Agilent.B1500.StaDaemon
 				// Relative working directory, executable, then database path, in that order.
 				modifiedService = new string []
 				{
-					@"../Service", // Working directory for StaPrg.exe
-					"StaPrg.exe",
+					StaServiceDomainThread.Default.Directory,
+					StaServiceDomainThread.Default.Executable,
 					String.Format ("/dirpath:{0}", this.depotLocation.Path)
 				};
 			}
@@ -359,7 +359,7 @@ namespace Agilent.B1500.StaDaemon
 			try
 			{
 				// Lock free sections that can instantiate ModelFix:
-				//   StartModelFix(): pending sections
+				//   BeginModelFix(): pending sections
 				//   FixModel (): from raised PollModelProcess.Exited event
 				lock (form)
 					if (modelFix != null)
@@ -769,7 +769,7 @@ namespace Agilent.B1500.StaDaemon
 					if (config.IsDesktop ()) // Desktop EasyEXPERT
 						RunDesktopStaDaemon (config);
 					else // Built-in EasyEXPERT
-						RunStaDaemon ((IStaDaemonConfig) config);
+						RunStaDaemon (config);
 				}
 			}
 			catch (MultipleStaDaemonException except)

@@ -85,7 +85,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
         InitializeComponent();
         
         this.Text = this.title;
-        buttonStaOperation.Text = "Start EasyEXPERT";
+        buttonStaOperation.Text = Default.StaOperation;
         gpibConfigurationForm = new GpibConfigurationForm();
         depotLocationForm = new DepotLocationForm();
     }
@@ -102,8 +102,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
             // the UI thread, so the call is marshalled with Invoke.
             if ( this.InvokeRequired )
             {
-                SetStatusMethod x = new SetStatusMethod( SetAutoStartMenuChecked );
-                this.Invoke( x, new object[]{ value } );
+                this.Invoke( new SetStatusMethod( SetAutoStartMenuChecked ), new object[]{ value } );
             }
             else
             {
@@ -132,7 +131,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
         }
         
         this.Text = ( title==null ) ? this.title : title;
-        buttonStaOperation.Text = ( operation==null ) ? "Start EasyEXPERT" : operation;
+        buttonStaOperation.Text = ( operation==null ) ? Default.StaOperation : operation;
         
         // Hiding the control box stops the user closing the window while an operation runs.
         this.ControlBox = false;
@@ -150,7 +149,7 @@ public class StaDaemonForm : System.Windows.Forms.Form
         }
         
         this.Text = title;
-        buttonStaOperation.Text = "Start EasyEXPERT";
+        buttonStaOperation.Text = Default.StaOperation;
         this.ControlBox = true;
     }
     

@@ -77,7 +77,7 @@ namespace Agilent.B1500.StaDaemon
         /// <param name="context">
         /// The contextual information about the source or destination.
         /// </param>
-        public StaServiceInvocationException( System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context )
+        public StaServiceInvocationException( SerializationInfo info, StreamingContext context )
             : base( info, context )
         {
         }

@@ -83,20 +83,20 @@ namespace Agilent.B1500.StaDaemon
         {
             // The first two entries are the directory and executable, in the order the args
             // constructor of StaServiceDomainThread reads them.
-            arguments.Add( "../Service" );
-            arguments.Add( "StaPrg.exe" );
-            string x = depotLocationOption.CreateArgument();
+            arguments.Add( StaServiceDomainThread.Default.Directory );
+            arguments.Add( StaServiceDomainThread.Default.Executable );
+            string argument = depotLocationOption.CreateArgument();
             // An empty depot argument is left out.
-            if ( x != string.Empty )
+            if ( argument != string.Empty )
             {
-                arguments.Add( x );
+                arguments.Add( argument );
             }
-            x = gpibConfigurationOption.CreateArgument();
+            argument = gpibConfigurationOption.CreateArgument();
             // The GPIB argument is passed only when online and not empty. Otherwise the fixed word
             // offline is sent.
-            if ( staServiceOption.LineState == LineState.Online && x != string.Empty )
+            if ( staServiceOption.LineState == LineState.Online && argument != string.Empty )
             {
-                arguments.Add( x );
+                arguments.Add( argument );
             }
             else
             {

@@ -139,11 +139,10 @@ namespace Agilent.B1500.StaDaemon
         private void JudgeUserCanProceed()
         {
             string path = this.pathTextBox.Text;
-            bool allow;
 
             // An empty path leaves the second flag false. Any non-empty text sets it true without
             // checking that the file exists.
-            allow = (path.Length > 0);
+            bool allow = path.Length > 0;
             this.SetWizardState(true, allow, true, false);
         }
 
