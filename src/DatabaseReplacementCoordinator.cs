@@ -172,8 +172,8 @@ namespace Agilent.B1500.StaDaemon
 
 			try
 			{
-				StaSetupProcedure migrator = new FunctionModuleListUpdateProcedure(backupPath);
-				migrator.Thread();
+				StaSetupProcedure updater = new FunctionModuleListUpdateProcedure(backupPath);
+				updater.Thread();
 			}
 			catch (System.ApplicationException ex)
 			{
@@ -209,8 +209,8 @@ namespace Agilent.B1500.StaDaemon
 					try
 					{
 						Directory.Move(movePath, currentPath);
-						// Thrown inside the inner try, so the catch below turns it into a second
-						// DatabaseReplacementException only when it is a SystemException.
+						// Thrown inside the inner try, but it is not a SystemException, so the catch
+						// below turns only a failed move back into a second DatabaseReplacementException.
 						throw new DatabaseReplacementException(this.backupPath, this.currentPath, ex);
 					}
 					catch (SystemException ex2)
@@ -363,7 +363,7 @@ namespace Agilent.B1500.StaDaemon
 		{
 			try
 			{
-				StreamWriter deleted = File.CreateText(Path.Combine(path, ".deleted"));
+				StreamWriter deleted = File.CreateText(Path.Combine(path, DatabaseEntryInspector.DeletionFile));
 				deleted.Close();
 			}
 			catch (Exception)

@@ -22,21 +22,20 @@ namespace Agilent.B1500.StaDaemon
 		public DatabaseReplacementException(string source, string destination) : base()
 		{
 			this.source = (source != null)? source : String.Empty;
-			this.destination = (destination != null)? destination : String.Empty;;
+			this.destination = (destination != null)? destination : String.Empty;
 		}
 
 		public DatabaseReplacementException(string source, string destination, SystemException e) : base(e)
 		{
 			this.source = (source != null)? source : String.Empty;
-			this.destination = (destination != null)? destination : String.Empty;;
+			this.destination = (destination != null)? destination : String.Empty;
 		}
 
 		public DatabaseReplacementException(string source, NlsException e) : base(e)
 		{
 			this.source = (source != null)? source : String.Empty;
-			// This overload takes no destination, so the field is left as its initial empty
-			// string.
-			this.destination = (destination != null) ? destination : String.Empty;;
+			// This overload takes no destination, so it is stored as an empty string.
+			this.destination = String.Empty;
 		}
 
 		protected DatabaseReplacementException(SerializationInfo info, StreamingContext context) : base(info, context)

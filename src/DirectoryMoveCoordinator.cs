@@ -108,9 +108,9 @@ namespace Agilent.B1500.StaDaemon
         {
             // メッセージ作成(フォルダリストに相当する部分)
             string message = "This folder already contains a folder named." + Environment.NewLine;
-            foreach (string sourceDir in folders)
+            foreach (string folder in folders)
             {
-                message = message + " '" + sourceDir + "' " + Environment.NewLine;
+                message = message + " '" + folder + "' " + Environment.NewLine;
             }
             message += Environment.NewLine;
 
@@ -126,9 +126,9 @@ namespace Agilent.B1500.StaDaemon
         {
             // メッセージ作成(フォルダリストに相当する部分)
             string message = "Are you sure you want to remove the folders?" + Environment.NewLine;
-            foreach (string sourceDir in folders)
+            foreach (string folder in folders)
             {
-                message = message + " '" + sourceDir + "' " + Environment.NewLine;
+                message = message + " '" + folder + "' " + Environment.NewLine;
             }
 
             return message;

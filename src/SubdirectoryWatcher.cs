@@ -13,7 +13,7 @@ namespace Agilent.B1500.StaDaemon
 		private volatile bool aborted;
 		private int count;
 		private volatile Thread polling;
-        private event EventHandler set;
+        private event EventHandler increased;
 		
 		public SubdirectoryWatcher(string path)
 		{
@@ -30,7 +30,7 @@ namespace Agilent.B1500.StaDaemon
 			this.count = CountSubdirectories(this.path);
 			this.polling = null;
             // A no-op handler is always present, so Poll can raise the event without a null check.
-            this.set = new EventHandler(Fallback);
+            this.increased = new EventHandler(Fallback);
         }
 		
 		public event EventHandler Increased
@@ -40,7 +40,7 @@ namespace Agilent.B1500.StaDaemon
 				// The path string also serves as the lock object for subscription and start/stop.
 				lock (this.path)
 				{
-                    this.set += value;
+                    this.increased += value;
 				}
 			}
 		
@@ -48,7 +48,7 @@ namespace Agilent.B1500.StaDaemon
 			{
 				lock (this.path)
 				{
-                    this.set -= value;
+                    this.increased -= value;
 				}
 			}
 		}
@@ -109,7 +109,7 @@ namespace Agilent.B1500.StaDaemon
 				if (count >= 0 && this.count > count)
 				{
                     // The handler runs on the polling thread, not the UI thread.
-                    this.set(this, EventArgs.Empty);
+                    this.increased(this, EventArgs.Empty);
 				}
 
                 // The abort flag is checked after the count, so stopping still takes one final

@@ -57,7 +57,7 @@ namespace Agilent.B1500.StaDaemon
                 // The target is captured before Back, so link changes made during Back do not
                 // alter it.
                 WizardStep backForwardStep = currentStep;
-                WizardStep nextStep = backForwardStep.PreviousStep;
+                WizardStep previousStep = backForwardStep.PreviousStep;
                 
                 backForwardStep.Back();
 
@@ -68,9 +68,9 @@ namespace Agilent.B1500.StaDaemon
                 }
 
                 // On the first step there is no previous step, so only Back runs.
-                if (nextStep != null)
+                if (previousStep != null)
                 {
-                    BeginSetStep(nextStep);
+                    BeginSetStep(previousStep);
                 }
             }
         }
