@@ -91,8 +91,8 @@ namespace Agilent.B1500.StaDaemon
             }
             catch (Exception e)
             {
-                // A start or wait failure is reported as a fatal error, and ntBackupProcess keeps
-                // its earlier value.
+                // A start or wait failure is reported as a fatal error; after a start failure,
+                // ntBackupProcess keeps its earlier value.
                 FireFatalErrorOccured(e);
             }
         }

@@ -69,8 +69,8 @@ namespace Agilent.B1500.StaDaemon {
 			if ( entry.EndsWith( "/" ) ) {
 				entry = entry.Remove( entry.Length - 1, 1 );
 			}
-			// The first entry ending in "lib" sets the root; entries listed before it are ignored
-			// because libDirectoryExists is still false.
+			// Each entry ending in "lib" sets the root, a later one replacing an earlier one;
+			// entries listed before the first are ignored because libDirectoryExists is still false.
 			if ( entry.EndsWith( LibDirectory ) ) {
 				this.rootDir		= Path.GetDirectoryName( entry );
 				this.libDirectoryExists	= true;

@@ -90,7 +90,7 @@ namespace Agilent.B1500.StaDaemon
 		{
 			if(!Directory.Exists(this.depotLocation.Path))
 			{
-				// Falls back to the grandparent of the application base directory. For example,
+				// Falls back to the parent of the application base directory. For example,
 				// "C:\A\B\bin\" gives "C:\A\B\bin" and then "C:\A\B". Modified is raised because
 				// the stored path was replaced.
 				this.depotLocation.Path = Path.GetDirectoryName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory));

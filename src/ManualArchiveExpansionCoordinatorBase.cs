@@ -122,7 +122,8 @@ namespace Agilent.B1500.StaDaemon
         #region Private methods
         /// <summary>
         /// Borrows the random name of a temp file to use as a folder name. The file itself is
-        /// deleted straight away. If either call throws, the name falls back to "TEMP". Example:
+        /// deleted straight away. If the temp file cannot be made, the name falls back to "TEMP";
+        /// if it cannot be deleted, its full path is kept. Example:
         /// "...\tmp3A2F.tmp" gives "tmp3A2F".
         /// </summary>
         private static string GetTempName()

@@ -4,8 +4,8 @@ using System;
 namespace Agilent.B1500.StaDaemon
 {
 	/// <summary>
-	/// The field and property must stay public and read/write with a public parameterless
-	/// constructor for XmlSerializer to round-trip the file.
+	/// The property must stay public and read/write, and the class must keep a public
+	/// parameterless constructor, for XmlSerializer to round-trip the file.
 	/// </summary>
 	public sealed class PreferenceData : ICloneable
 	{

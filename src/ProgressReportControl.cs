@@ -168,7 +168,7 @@ namespace Agilent.B1500.StaDaemon
 		
 		/// <summary>
 		/// Sets the state of this control to Aborted. 
-		/// If Aborted is false so that the Retry button is displayed instead of the Abort button..
+		/// If aborted is true, the Retry button is displayed instead of the Abort button.
 		/// </summary>
 		/// <param name="aborted">The state of this control.</param>
 		public void SetAborted(bool aborted)
